@@ -410,15 +410,14 @@ public class playConnect4 : MonoBehaviour
     {
         Debug.Log("ADDING: " + x + ", " + y);
         // The new piece is found by searching the scene, because Instantiate's result is not
-        // passed in. A piece counts as new while X and Y are still -1, or both are 0.
+        // passed in. A piece counts as new while X and Y are still -1.
         setKinematics[] obj = GameObject.FindObjectsOfType<setKinematics>();
         Debug.Log("size: " + obj.Length);
         for (int i = 0; i < obj.Length; i++)
         {
             Debug.Log("Checking: " + obj[i].X + ", " + obj[i].Y);
-            // && binds tighter than ||, so this reads (X == -1 and Y == -1) or (X == 0 and Y ==
-            // 0).
-            if (obj[i].X == -1 && obj[i].Y == -1 || obj[i].X == 0 && obj[i].Y == 0)
+            // -1 in both marks a piece not yet given a cell; 0,0 is a real cell, the top of column 1.
+            if (obj[i].X == -1 && obj[i].Y == -1)
             {
                 Debug.Log("Succ");
                 obj[i].X = x;

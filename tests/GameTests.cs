@@ -127,4 +127,33 @@ public class GameTests
         host.Handle("quit");
         Assert.True(host.quit);
     }
+
+    [Fact]
+    public void UndoTakesBackTheLastPieceAndHandsBackTheTurn()
+    {
+        Host host = Start(out char first);
+        string firstTurn = host.play.whosturn.text;
+        host.Handle("u");
+        Assert.Equal(firstTurn, host.play.whosturn.text);
+        host.Handle("4");
+        host.Handle("u");
+        Assert.Equal(firstTurn, host.play.whosturn.text);
+        Assert.All(Board(host, first), row => Assert.Equal(".......", row));
+        host.Handle("4");
+        Assert.Equal("...x...", Board(host, first)[5]);
+    }
+
+    [Fact]
+    public void UndoAfterTheTopLeftCellIsFilledTakesBackTheLastMovesInOrder()
+    {
+        Host host = Start(out char first);
+        Play(host, "1111112u");
+        Assert.Equal(new[] { "o......", "x......", "o......", "x......", "o......", "x......" }, Board(host, first));
+        host.Handle("u");
+        Assert.Equal(new[] { ".......", "x......", "o......", "x......", "o......", "x......" }, Board(host, first));
+        host.Handle("u");
+        Assert.Equal(new[] { ".......", ".......", "o......", "x......", "o......", "x......" }, Board(host, first));
+        Play(host, "11");
+        Assert.Equal(new[] { "o......", "x......", "o......", "x......", "o......", "x......" }, Board(host, first));
+    }
 }
