@@ -98,8 +98,8 @@ public class playConnect4 : MonoBehaviour
             {
                 win.text = "Red Player Wins!";
                 win.color = Color.red;
-                // victory is cleared only in startAgain, so each game adds at most one point to
-                // the score.
+                // victory is cleared in startAgain, or by OnUndo with the point, so each win adds
+                // at most one point to the score.
                 if (!victory)
                 { 
                     rScore++;
@@ -335,6 +335,20 @@ public class playConnect4 : MonoBehaviour
         board[temp[temp.Count-1].X,temp[temp.Count-1].Y] = space;
         temp[temp.Count-1].desty();
         temp.RemoveAt(temp.Count-1);
+        // Undoing the winning piece takes back its point and banner, so the next win is scored.
+        if (victory)
+        {
+            if (turn == 0)
+            {
+                rScore--;
+            }
+            else
+            {
+                bScore--;
+            }
+            victory = false;
+            win.fontSize = 0;
+        }
         turn = (turn+1) % 2;
     }
 

@@ -156,4 +156,16 @@ public class GameTests
         Play(host, "11");
         Assert.Equal(new[] { "o......", "x......", "o......", "x......", "o......", "x......" }, Board(host, first));
     }
+
+    [Fact]
+    public void UndoOfTheWinningPieceTakesBackTheWinSoTheNextWinScores()
+    {
+        Host host = Start(out char first);
+        Play(host, "4343434u");
+        Assert.DoesNotContain("Player Wins!", host.Show());
+        Assert.Equal("R: 0 B: 0", host.play.score.text);
+        Play(host, "13");
+        Assert.Contains((first == 'R' ? "Blue" : "Red") + " Player Wins!", host.Show());
+        Assert.Equal(first == 'R' ? "R: 0 B: 1" : "R: 1 B: 0", host.play.score.text);
+    }
 }
