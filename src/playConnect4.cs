@@ -262,10 +262,11 @@ public class playConnect4 : MonoBehaviour
 
     /// <summary>
     /// Each column key places a piece and passes the turn only when the column has room, nobody has
-    /// won and the game is not paused. A full-board tie is handled by every column being full.
+    /// won, the game is not paused and New Game's bar is back in place. A full-board tie is handled
+    /// by every column being full.
     /// </summary>
     void OnKey1(InputValue input) {
-        if (!isFull(0) && !isWon() && !pause)
+        if (!isFull(0) && !isWon() && !pause && !moving && !moved)
         {
             makeMove(0);
             turn = (turn+1) % 2;
@@ -273,7 +274,7 @@ public class playConnect4 : MonoBehaviour
     }
 
     void OnKey2(InputValue input) {
-        if (!isFull(1) && !isWon() && !pause)
+        if (!isFull(1) && !isWon() && !pause && !moving && !moved)
         {
             makeMove(1);
             turn = (turn+1) % 2;
@@ -281,7 +282,7 @@ public class playConnect4 : MonoBehaviour
     }
 
     void OnKey3(InputValue input) {
-        if (!isFull(2) && !isWon() && !pause)
+        if (!isFull(2) && !isWon() && !pause && !moving && !moved)
         {
             makeMove(2);
             turn = (turn+1) % 2;
@@ -289,7 +290,7 @@ public class playConnect4 : MonoBehaviour
     }
 
     void OnKey4(InputValue input) {
-        if (!isFull(3) && !isWon() && !pause)
+        if (!isFull(3) && !isWon() && !pause && !moving && !moved)
         {
             makeMove(3);
             turn = (turn+1) % 2;
@@ -297,7 +298,7 @@ public class playConnect4 : MonoBehaviour
     }
 
     void OnKey5(InputValue input) {
-        if (!isFull(4) && !isWon() && !pause)
+        if (!isFull(4) && !isWon() && !pause && !moving && !moved)
         {
             makeMove(4);
             turn = (turn+1) % 2;
@@ -305,7 +306,7 @@ public class playConnect4 : MonoBehaviour
     }
 
     void OnKey6(InputValue input) {
-        if (!isFull(5) && !isWon() && !pause)
+        if (!isFull(5) && !isWon() && !pause && !moving && !moved)
         {
             makeMove(5);
             turn = (turn+1) % 2;
@@ -313,7 +314,7 @@ public class playConnect4 : MonoBehaviour
     }
 
     void OnKey7(InputValue input) {
-        if (!isFull(6) && !isWon() && !pause)
+        if (!isFull(6) && !isWon() && !pause && !moving && !moved)
         {
             makeMove(6);
             turn = (turn+1) % 2;
