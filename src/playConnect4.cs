@@ -350,6 +350,8 @@ public class playConnect4 : MonoBehaviour
             victory = false;
             win.fontSize = 0;
         }
+        // A board with a cell free again is no tie.
+        tie.fontSize = 0;
         turn = (turn+1) % 2;
     }
 

@@ -89,6 +89,8 @@ public class GameTests
         Play(host, "111111222222333333544444455555666666777777");
         Assert.Equal("Better luck next time", host.play.whosturn.text);
         Assert.Contains("It's a tie!\nbuttons: new quit\n", host.Show());
+        host.Handle("u");
+        Assert.DoesNotContain("It's a tie!", host.Show());
     }
 
     [Fact]
