@@ -27,7 +27,7 @@ public class playConnect4 : MonoBehaviour
 
     public GameObject basePiece;
 
-    private List<setKinematics> temp;
+    private List<setKinematics> pieces;
 
 
     public Material redMat;
@@ -68,7 +68,7 @@ public class playConnect4 : MonoBehaviour
     {
         rScore = 0;
         bScore = 0;
-        temp = new List<setKinematics>();
+        pieces = new List<setKinematics>();
         moving = false;
         moved = false;
         initPos = bar.GetComponent<Rigidbody>().transform.position;
@@ -187,9 +187,9 @@ public class playConnect4 : MonoBehaviour
         victory = false;
         // Only the list is emptied, so the piece objects stay in the scene unless something else
         // destroys them.
-        while (temp.Count > 0)
+        while (pieces.Count > 0)
         {
-            temp.RemoveAt(0);
+            pieces.RemoveAt(0);
         }
         pauseText.fontSize = 0;
         win.fontSize = 0;
@@ -223,12 +223,12 @@ public class playConnect4 : MonoBehaviour
         pause = false;
         // Pieces are released from kinematic and collision freezing so they fall out of the board
         // before being destroyed three seconds later.
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < pieces.Count; i++)
         {
-            temp[i].GetComponent<Rigidbody>().isKinematic = false;
-            temp[i].col = false;
-            temp[i].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
-            temp[i].destruction();
+            pieces[i].GetComponent<Rigidbody>().isKinematic = false;
+            pieces[i].col = false;
+            pieces[i].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+            pieces[i].destruction();
         }
         // Dropping the bar here clears the board visually, while startAgain resets the logical
         // board in the same call.
@@ -322,20 +322,20 @@ public class playConnect4 : MonoBehaviour
     }
 
     /// <summary>
-    /// Undo removes the most recent piece tracked in temp and hands the turn back. Moves that were
-    /// never added to temp cannot be undone.
+    /// Undo removes the most recent piece tracked in pieces and hands the turn back. Moves that were
+    /// never added to pieces cannot be undone.
     /// </summary>
     void OnUndo(InputValue input) {
         Debug.Log("UNFOING");
-        if (temp.Count == 0)
+        if (pieces.Count == 0)
         {
             return;
         }
-        Debug.Log(temp[temp.Count-1].X + "," + temp[temp.Count-1].Y);
+        Debug.Log(pieces[pieces.Count-1].X + "," + pieces[pieces.Count-1].Y);
         // X holds the row and Y the column, matching the order used in addObj(i, move).
-        board[temp[temp.Count-1].X,temp[temp.Count-1].Y] = space;
-        temp[temp.Count-1].desty();
-        temp.RemoveAt(temp.Count-1);
+        board[pieces[pieces.Count-1].X,pieces[pieces.Count-1].Y] = space;
+        pieces[pieces.Count-1].desty();
+        pieces.RemoveAt(pieces.Count-1);
         // Undoing the winning piece takes back its point and banner, so the next win is scored.
         if (victory)
         {
@@ -439,8 +439,8 @@ public class playConnect4 : MonoBehaviour
                 Debug.Log("Succ");
                 obj[i].X = x;
                 obj[i].Y = y;
-                temp.Add(obj[i]);
-                Debug.Log(temp[temp.Count-1].X + ", " + temp[temp.Count-1].Y);
+                pieces.Add(obj[i]);
+                Debug.Log(pieces[pieces.Count-1].X + ", " + pieces[pieces.Count-1].Y);
             }
         }
     }
