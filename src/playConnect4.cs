@@ -334,7 +334,7 @@ public class playConnect4 : MonoBehaviour
         Debug.Log(pieces[pieces.Count-1].X + "," + pieces[pieces.Count-1].Y);
         // X holds the row and Y the column, matching the order used in addObj(i, move).
         board[pieces[pieces.Count-1].X,pieces[pieces.Count-1].Y] = space;
-        pieces[pieces.Count-1].desty();
+        pieces[pieces.Count-1].quickDestruction();
         pieces.RemoveAt(pieces.Count-1);
         // Undoing the winning piece takes back its point and banner, so the next win is scored.
         if (victory)

@@ -47,7 +47,7 @@ public class setKinematics : MonoBehaviour
         Destroy(gameObject, 3);
     }
 
-    public void desty()
+    public void quickDestruction()
     {
         Destroy(gameObject, 0.25f);
     }
