@@ -73,7 +73,7 @@ public class playConnect4 : MonoBehaviour
         moved = false;
         initPos = bar.GetComponent<Rigidbody>().transform.position;
 
-        resumeButton.onClick.AddListener(()=> {buttonPress();});
+        resumeButton.onClick.AddListener(()=> {resumeButtonPress();});
         quitting.onClick.AddListener(()=> {quitButt();});
         newGameButton.onClick.AddListener(()=> {newGameButtonPress();});
         board = new string[numRow, numCol];
@@ -201,7 +201,7 @@ public class playConnect4 : MonoBehaviour
         pause = false;
     }
 
-    void buttonPress()
+    void resumeButtonPress()
     {
         if (pause)
         {
