@@ -194,7 +194,7 @@ public class playConnect4 : MonoBehaviour
         pauseText.fontSize = 0;
         win.fontSize = 0;
         tie.fontSize = 0;
-        newGame();
+        clearBoard();
         // Range(0,2) with int arguments excludes the upper bound, so the first player is 0 or 1 at
         // random.
         turn = UnityEngine.Random.Range(0,2);
@@ -252,7 +252,7 @@ public class playConnect4 : MonoBehaviour
         score.text = "R: " + rScore + " B: " + bScore;
     }
 
-    void newGame() {
+    void clearBoard() {
         for (int i = 0; i < numRow; i++) {
             for (int j = 0; j < numCol; j++) {
                 board[i,j] = space;
