@@ -405,16 +405,16 @@ public class playConnect4 : MonoBehaviour
                 if (turn == 1)
                 {
                     board[i, move] = red;
-                    var pie = Instantiate(basePiece, location, rotation);
-                    pie.gameObject.GetComponent<Renderer>().material = redMat;
+                    var piece = Instantiate(basePiece, location, rotation);
+                    piece.gameObject.GetComponent<Renderer>().material = redMat;
                     addObj(i,move);
                     return;
                 }
                 else
                 {
                     board[i, move] = blue;
-                    var pie = Instantiate(basePiece, location, rotation);
-                    pie.gameObject.GetComponent<Renderer>().material = blueMat;
+                    var piece = Instantiate(basePiece, location, rotation);
+                    piece.gameObject.GetComponent<Renderer>().material = blueMat;
                     addObj(i,move);
                     return;
                 }
